@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Player_Control : MonoBehaviour {
+
+	public Transform box;
+}

@@ -1,0 +1,4 @@
+public class ScrType {
+
+	public enum type_box { box, jet, gun, armor, hero }
+}
