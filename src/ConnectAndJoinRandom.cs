@@ -144,6 +144,7 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 		Vector3 s = new Vector3(Random.Range(-60, 60), Random.Range(-60, 60), 0);
 		 GameObject tgObj = PhotonNetwork.Instantiate("Player", s, Quaternion.identity, 0, a);
 		hero = tgObj.transform;
+		FollowTarget.In.target = hero;
 
 	}
 
