@@ -165,13 +165,16 @@ public static class Host
 	// Presses the button wired to a public method of the scene's scripts, with its number, or with the scene's dropdown set to it.
 	static void Press(string method, string arg)
 	{
-		var script = Object.FindObjectsOfType<MonoBehaviour>().First(s => s.GetType().GetMethod(method) != null);
-		var m = script.GetType().GetMethod(method);
+		var (script, m) = Object.FindObjectsOfType<MonoBehaviour>().Select(s => (s, s.GetType().GetMethod(method))).First(found => found.Item2 != null);
 		var p = m.GetParameters();
-		object value = p.Length == 0 ? null : p[0].ParameterType != typeof(Dropdown) ? Convert.ChangeType(arg, p[0].ParameterType)
-			: Object.FindObjectsOfType<Dropdown>()[0];
-		if (value is Dropdown d) d.value = int.Parse(arg);
-		m.Invoke(script, value == null ? null : new[] { value });
+		if (p.Length == 0) m.Invoke(script, null);
+		else if (p[0].ParameterType == typeof(Dropdown))
+		{
+			var dropdown = Object.FindObjectsOfType<Dropdown>()[0];
+			dropdown.value = int.Parse(arg);
+			m.Invoke(script, new object[] { dropdown });
+		}
+		else m.Invoke(script, new[] { Convert.ChangeType(arg, p[0].ParameterType) });
 	}
 
 	public static string Screen()
