@@ -143,7 +143,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 		for (int h = 0; h < hero.GetComponent<Player_Control> ().box.childCount; h++) {
 
-			PlayerPrefs.SetString (slot + "_" + h + "name", hero.GetComponent<Player_Control> ().box.transform.GetChild (h).name);
+			PlayerPrefs.SetString (slot + "_" + h + "name", hero.GetComponent<Player_Control> ().box.transform.GetChild (h).name.Replace ("(Clone)", ""));
 
 			PlayerPrefs.SetFloat (slot + "_" + h + "px", hero.GetComponent<Player_Control> ().box.transform.GetChild (h).transform.localPosition.x);
 			PlayerPrefs.SetFloat (slot + "_" + h + "py", hero.GetComponent<Player_Control> ().box.transform.GetChild (h).transform.localPosition.y);

@@ -138,11 +138,12 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object =>
 			GameObject.scene.Where(g => g.activeInHierarchy).SelectMany(g => g.components.Prepend<Object>(g)).OfType<T>().ToArray();
 
-		// Copies the object with its children and components; fields that point into the original point into the copy.
+		// Copies the object with its children and components, named as a clone; fields that point into the original point into the copy.
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			var map = new Dictionary<Object, Object>();
 			var copy = Copy((GameObject)(Object)original, map);
+			copy.name += "(Clone)";
 			foreach (var (from, to) in map.Where(p => p.Key is Component && !(p.Key is Transform)))
 				for (var t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
 					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -72,7 +72,7 @@ public class JobTests
 		Assert.Equal(15, PhotonNetwork.room.MaxPlayers);
 		Assert.Equal(new[] { PhotonNetwork.player }, PhotonNetwork.room.players);
 		var hero = ConnectAndJoinRandom.In.hero;
-		Assert.Equal("Player", hero.name);
+		Assert.Equal("Player(Clone)", hero.name);
 		Assert.Same(hero, FollowTarget.In.target);
 		Assert.True(Vector3.Distance(hero.position + new Vector3(0, 0, -10), Camera.main.transform.position) < 1);
 	}
@@ -134,7 +134,7 @@ public class JobTests
 	public void Craft_room_builds_the_default_car_and_recounts_its_points_each_second()
 	{
 		Run("RoomCraft");
-		Assert.Equal("hero(0.0, 0.0, 0.0)0 box1(-1.0, 0.0, 0.0)0 box1(1.0, 0.0, 0.0)0 jet(0.0, -1.0, 0.0)0 gun(0.0, 1.0, 0.0)0", Parts);
+		Assert.Equal("hero(Clone)(0.0, 0.0, 0.0)0 box1(Clone)(-1.0, 0.0, 0.0)0 box1(Clone)(1.0, 0.0, 0.0)0 jet(Clone)(0.0, -1.0, 0.0)0 gun(Clone)(0.0, 1.0, 0.0)0", Parts);
 		Assert.Equal(("95/120", 95 / 120f), (Craft.txt_point.text, Craft.slider_point.value));
 		Object.Destroy(Craft.hero.GetComponent<Player_Control>().box.GetChild(1).gameObject);
 		Run("wait 1");
@@ -184,7 +184,7 @@ public class JobTests
 		Run("RoomCraft", "item 1", "drag 33 0");
 		Assert.Equal("box1", Scr_Mobile_Tud.In.img_showitem.sprite.name);
 		Run("btnCraft", "wait 1");
-		Assert.Equal("box2(1.0, 0.0, 0.0)0 hero(0.0, 0.0, 0.0)0 box1(-1.0, 0.0, 0.0)0 jet(0.0, -1.0, 0.0)0 gun(0.0, 1.0, 0.0)0", Parts);
+		Assert.Equal("box2(Clone)(1.0, 0.0, 0.0)0 hero(Clone)(0.0, 0.0, 0.0)0 box1(Clone)(-1.0, 0.0, 0.0)0 jet(Clone)(0.0, -1.0, 0.0)0 gun(Clone)(0.0, 1.0, 0.0)0", Parts);
 		Assert.Equal("100/120", Craft.txt_point.text);
 	}
 
@@ -200,9 +200,9 @@ public class JobTests
 	public void Delete_keeps_the_hero_and_rotate_turns_the_next_part()
 	{
 		Run("RoomCraft", "btnDele", "drag 33 0", "btnDele");
-		Assert.Equal("hero(0.0, 0.0, 0.0)0 box1(-1.0, 0.0, 0.0)0 jet(0.0, -1.0, 0.0)0 gun(0.0, 1.0, 0.0)0", Parts);
+		Assert.Equal("hero(Clone)(0.0, 0.0, 0.0)0 box1(Clone)(-1.0, 0.0, 0.0)0 jet(Clone)(0.0, -1.0, 0.0)0 gun(Clone)(0.0, 1.0, 0.0)0", Parts);
 		Run("item 0", "btnRot", "btnCraft");
-		Assert.StartsWith("box1(1.0, 0.0, 0.0)270 ", Parts);
+		Assert.StartsWith("box1(Clone)(1.0, 0.0, 0.0)270 ", Parts);
 	}
 
 	[Fact]
