@@ -57,7 +57,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 			CarBegin();
 		}
-		InvokeRepeating ("getPoingRe", 1, 1);
+		InvokeRepeating ("getPointRe", 1, 1);
 
 	}
 
@@ -83,7 +83,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 		}
 	}
 
-	void getPoingRe()
+	void getPointRe()
     {
 		getPointMax ();
 		point = 0;
@@ -107,9 +107,9 @@ public class Scr_InventoryCraft : MonoBehaviour {
 		for (int h = 0; h < Car1.childCount; h++) {
 
 
-			GameObject boj = Resources.Load<GameObject> (Car1.GetChild (h).name);
-			GameObject ghh = Instantiate (boj, (Car1.GetChild (h)).transform.localPosition, (Car1.GetChild (h)).transform.rotation);
-			ghh.transform.SetParent (hero.GetComponent<Player_Control> ().box.transform, false);
+			GameObject prefab = Resources.Load<GameObject> (Car1.GetChild (h).name);
+			GameObject part = Instantiate (prefab, (Car1.GetChild (h)).transform.localPosition, (Car1.GetChild (h)).transform.rotation);
+			part.transform.SetParent (hero.GetComponent<Player_Control> ().box.transform, false);
 		}
 
 
@@ -126,7 +126,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 	public void Play_Save()
 	{
-		getPoingRe ();
+		getPointRe ();
 		if (point_max > 500) {
 			point_max = 500;
 		}
@@ -191,12 +191,12 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 				Debug.Log ("Load:" + name);
 
-				GameObject boj = Resources.Load<GameObject> (name);
-				GameObject ghh = Instantiate (boj, new Vector3(px, py, pz), Quaternion.identity);
+				GameObject prefab = Resources.Load<GameObject> (name);
+				GameObject part = Instantiate (prefab, new Vector3(px, py, pz), Quaternion.identity);
 
-				ghh.transform.Rotate (new Vector3 (rx, ry, rz));
+				part.transform.Rotate (new Vector3 (rx, ry, rz));
 
-				ghh.transform.SetParent (hero.GetComponent<Player_Control> ().box.transform, false);
+				part.transform.SetParent (hero.GetComponent<Player_Control> ().box.transform, false);
 
 
 			}
@@ -209,7 +209,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 		Debug.Log (s);
 	}
 
-	public static float RoundToNearestHalfSaferUP2(float a)
+	public static float RoundToWhole(float a)
 	{
 		a = Mathf.Round(a * 1f) / 1f;
 		return a;
@@ -223,10 +223,10 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 		if (draggingItem && !mobile) {
 
-			Ray target = Camera.main.ScreenPointToRay (Input.mousePosition);
+			Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
 
 
-			draggingGameObject.transform.position = new Vector3 (RoundToNearestHalfSaferUP2(target.origin.x), RoundToNearestHalfSaferUP2(target.origin.y), 0);
+			draggingGameObject.transform.position = new Vector3 (RoundToWhole(ray.origin.x), RoundToWhole(ray.origin.y), 0);
 		}
 
 		if (Input.GetButtonDown("Fire2") && !mobile) {
@@ -250,12 +250,12 @@ public class Scr_InventoryCraft : MonoBehaviour {
 	}
 
 
-	public void getItemCraft(int arg0)
+	public void getItemCraft(int tab)
     {
 		for (int h = 0; h < tranform_inven.childCount; h++) {
 			Destroy (tranform_inven.GetChild (h).gameObject);
 		}
-		if(arg0 == 0)
+		if(tab == 0)
         {
 			for(int h = 0; h < Scr_GameData.In.itemBox.Count; h++)
             {
@@ -265,7 +265,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 				giBox.transform.GetComponent<ScrBtnBox>().item_obj = Scr_GameData.In.itemBox[h];
 			}
 
-		}else if (arg0 == 1)
+		}else if (tab == 1)
         {
 			for (int h = 0; h < Scr_GameData.In.itemJet.Count; h++)
 			{
@@ -276,7 +276,7 @@ public class Scr_InventoryCraft : MonoBehaviour {
 			}
 
 		}
-		else if (arg0 == 2)
+		else if (tab == 2)
 		{
 			for (int h = 0; h < Scr_GameData.In.itemGun.Count; h++)
 			{
@@ -294,14 +294,14 @@ public class Scr_InventoryCraft : MonoBehaviour {
 			}
 
 		}
-		else if (arg0 == 3)
+		else if (tab == 3)
         {
 			for (int h = 0; h < Scr_GameData.In.itemArmor.Count; h++)
 			{
-				GameObject giBox = Instantiate(Resources.Load("BtnItem"), Vector3.zero, Quaternion.identity) as GameObject;
-				giBox.transform.SetParent(tranform_inven, false);
-				giBox.transform.GetComponent<ScrBtnBox>().item_img.sprite = Scr_GameData.In.itemArmor[h].GetComponent<SpriteRenderer>().sprite;
-				giBox.transform.GetComponent<ScrBtnBox>().item_obj = Scr_GameData.In.itemArmor[h];
+				GameObject giArmor = Instantiate(Resources.Load("BtnItem"), Vector3.zero, Quaternion.identity) as GameObject;
+				giArmor.transform.SetParent(tranform_inven, false);
+				giArmor.transform.GetComponent<ScrBtnBox>().item_img.sprite = Scr_GameData.In.itemArmor[h].GetComponent<SpriteRenderer>().sprite;
+				giArmor.transform.GetComponent<ScrBtnBox>().item_obj = Scr_GameData.In.itemArmor[h];
 			}
 
 		}

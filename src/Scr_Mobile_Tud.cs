@@ -15,7 +15,7 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 
 	public GameObject item_obj;
-	Vector3 brgin_point;
+	Vector3 begin_point;
 	Vector3 end_point;
 	Vector3 touchInput = Vector3.zero;
     public LayerMask layer;
@@ -35,7 +35,7 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 	public void OnPointerDown(PointerEventData eventData)
 	{
 
-		brgin_point = eventData.position;
+		begin_point = eventData.position;
 	}
 
 
@@ -58,9 +58,9 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 				if ((item_obj.GetComponent<ScrBox> ().point + Scr_InventoryCraft.In.point) <= Scr_InventoryCraft.In.point_max) {
 					Scr_InventoryCraft.In.point += item_obj.GetComponent<ScrBox> ().point;
 
-					GameObject boj = Instantiate (Resources.Load (item_obj.name), Scr_InventoryCraft.In.draggingGameObject.transform.position, Scr_InventoryCraft.In.draggingGameObject.transform.rotation) as GameObject;
-					boj.transform.SetParent (GameObject.FindGameObjectWithTag ("Player").transform.GetComponent<Player_Control> ().box, true);
-					boj.transform.SetSiblingIndex ((int)Vector3.Distance (transform.position, GameObject.FindGameObjectWithTag ("Player").transform.position) - 1);
+					GameObject part = Instantiate (Resources.Load (item_obj.name), Scr_InventoryCraft.In.draggingGameObject.transform.position, Scr_InventoryCraft.In.draggingGameObject.transform.rotation) as GameObject;
+					part.transform.SetParent (GameObject.FindGameObjectWithTag ("Player").transform.GetComponent<Player_Control> ().box, true);
+					part.transform.SetSiblingIndex ((int)Vector3.Distance (transform.position, GameObject.FindGameObjectWithTag ("Player").transform.position) - 1);
 
 				}
 			}
@@ -71,13 +71,13 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 
     public void btnDele()
     {
-        RaycastHit2D hit2Dborder = Physics2D.Raycast(Scr_InventoryCraft.In.draggingGameObject.transform.position, Vector2.zero, 1, layerBox);
+        RaycastHit2D hit2DBox = Physics2D.Raycast(Scr_InventoryCraft.In.draggingGameObject.transform.position, Vector2.zero, 1, layerBox);
 
-        if (hit2Dborder)
+        if (hit2DBox)
         {
-            if (hit2Dborder.collider.gameObject.GetComponent<ScrBox>().typebox != ScrType.type_box.hero)
+            if (hit2DBox.collider.gameObject.GetComponent<ScrBox>().typebox != ScrType.type_box.hero)
             {
-                Destroy(hit2Dborder.collider.gameObject);
+                Destroy(hit2DBox.collider.gameObject);
             }
         }
     }
@@ -96,9 +96,9 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 			end_point = eventData.position;
 			touchInput = Vector3.zero;
 
-			if (Vector3.Distance (brgin_point, end_point) > 32) {
-				touchInput = (brgin_point - end_point) / 32;
-				brgin_point = eventData.position;
+			if (Vector3.Distance (begin_point, end_point) > 32) {
+				touchInput = (begin_point - end_point) / 32;
+				begin_point = eventData.position;
 			}
 
 
@@ -107,7 +107,7 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 			RaycastHit2D hit2Dborder = Physics2D.Raycast (newPo, Vector2.zero, 1, layer);
 			if (hit2Dborder) {
-				Scr_InventoryCraft.In.draggingGameObject.transform.position = new Vector3(RoundToNearestHalfSaferUP2(newPo.x), RoundToNearestHalfSaferUP2(newPo.y), 0);
+				Scr_InventoryCraft.In.draggingGameObject.transform.position = new Vector3(RoundToWhole(newPo.x), RoundToWhole(newPo.y), 0);
 			}
 
             //Check Box////
@@ -145,7 +145,7 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 
 
-	public static float RoundToNearestHalfSaferUP2(float a)
+	public static float RoundToWhole(float a)
 	{
 		a = Mathf.Round(a * 1f) / 1f;
 		return a;
