@@ -20,7 +20,7 @@ public class FollowTarget : MonoBehaviour {
         {
 
             float targetaspect = 1.775f;
-            float windowaspect = (float)Screen.width / (float)Screen.height;
+            float windowaspect = (float)Screen.width / Screen.height;
             float scaleheight = windowaspect / targetaspect;
             Camera camera = GetComponent<Camera>();
 

@@ -211,14 +211,13 @@ public class Scr_InventoryCraft : MonoBehaviour {
 
 	public static float RoundToWhole(float a)
 	{
-		a = Mathf.Round(a * 1f) / 1f;
-		return a;
+		return Mathf.Round(a);
 	}
 
 
 	void Update () {
 
-		slider_point.value = (float)point / (float)point_max;
+		slider_point.value = (float)point / point_max;
 		txt_point.text = point + "/" + point_max;
 
 		if (draggingItem && !mobile) {

@@ -147,8 +147,7 @@ public class Scr_Mobile_Tud : MonoBehaviour, IPointerDownHandler, IDragHandler
 
 	public static float RoundToWhole(float a)
 	{
-		a = Mathf.Round(a * 1f) / 1f;
-		return a;
+		return Mathf.Round(a);
 	}
 
 
