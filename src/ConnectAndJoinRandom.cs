@@ -14,7 +14,7 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 	
 	bool ConnectInUpdate = false;
 
-	void exitgmae()
+	void exitGame()
 	{
 		PhotonNetwork.Disconnect();
 	}
@@ -140,10 +140,10 @@ public class ConnectAndJoinRandom : Photon.MonoBehaviour
 
 	public void OnJoinedRoom()
 	{
-		object[] a = new object[] { string.Empty, 0 };
-		Vector3 s = new Vector3(Random.Range(-60, 60), Random.Range(-60, 60), 0);
-		 GameObject tgObj = PhotonNetwork.Instantiate("Player", s, Quaternion.identity, 0, a);
-		hero = tgObj.transform;
+		object[] playerData = new object[] { string.Empty, 0 };
+		Vector3 playerPosition = new Vector3(Random.Range(-60, 60), Random.Range(-60, 60), 0);
+		GameObject playerObj = PhotonNetwork.Instantiate("Player", playerPosition, Quaternion.identity, 0, playerData);
+		hero = playerObj.transform;
 		FollowTarget.In.target = hero;
 
 	}

@@ -53,19 +53,19 @@ public class Connect_Lobby : Photon.MonoBehaviour {
 
 	public bool dis_recon = false;
 
-	public void setServer(Dropdown arg0)
+	public void setServer(Dropdown dropdown)
 	{
-		if (arg0.value == 0)
+		if (dropdown.value == 0)
 		{
 			PlayerPrefs.SetString("server", "eu");
 			Debug.Log("Re EU");
 		}
-		else if (arg0.value == 1)
+		else if (dropdown.value == 1)
 		{
 			PlayerPrefs.SetString("server", "us");
 			Debug.Log("Re US");
 		}
-		else if (arg0.value == 2)
+		else if (dropdown.value == 2)
 		{
 			PlayerPrefs.SetString("server", "asie");
 			Debug.Log("Re ASIE");

@@ -9,10 +9,10 @@ public class Control_Map : MonoBehaviour {
 
 		for (int h = 0; h < 50; h++)
 		{
-			var poM_Image = new Vector3(Random.Range(-70, 70), Random.Range(-70, 70), 0);
+			var boxPosition = new Vector3(Random.Range(-70, 70), Random.Range(-70, 70), 0);
 
 			
-			GameObject boxItem = Instantiate(Resources.Load("BoxI"), poM_Image, Quaternion.identity) as GameObject;
+			GameObject boxItem = Instantiate(Resources.Load("BoxI"), boxPosition, Quaternion.identity) as GameObject;
 			boxItem.transform.SetParent(GameObject.FindGameObjectWithTag("BoxMapp").transform, false);
 		}
 
@@ -26,10 +26,10 @@ public class Control_Map : MonoBehaviour {
 
 
 			if (GameObject.FindGameObjectsWithTag ("BoxI").Length < 50) {
-				var poM_Image = new Vector3 (Random.Range (-70, 70), Random.Range (-70, 70), 0);
+				var boxPosition = new Vector3 (Random.Range (-70, 70), Random.Range (-70, 70), 0);
 
 			
-				GameObject boxItem = Instantiate (Resources.Load ("BoxI"), poM_Image, Quaternion.identity) as GameObject;
+				GameObject boxItem = Instantiate (Resources.Load ("BoxI"), boxPosition, Quaternion.identity) as GameObject;
 				boxItem.transform.SetParent (GameObject.FindGameObjectWithTag ("BoxMapp").transform, false);
 			}
 
@@ -37,9 +37,9 @@ public class Control_Map : MonoBehaviour {
 
 				if (GameObject.FindGameObjectsWithTag ("Player").Length < 5) {
 
-					object[] custs = new object[] { "gust" + UnityEngine.Random.RandomRange (100, 1000), 1 };
-					var newR = new Vector3 (Random.Range (-60, 60), Random.Range (-60, 60), 0);
-					PhotonNetwork.InstantiateSceneObject ("Player", newR, Quaternion.identity, 0, custs);
+					object[] botData = new object[] { "gust" + UnityEngine.Random.RandomRange (100, 1000), 1 };
+					var botPosition = new Vector3 (Random.Range (-60, 60), Random.Range (-60, 60), 0);
+					PhotonNetwork.InstantiateSceneObject ("Player", botPosition, Quaternion.identity, 0, botData);
 				}
 
 			}
